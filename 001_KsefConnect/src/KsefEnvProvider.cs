@@ -24,9 +24,9 @@ public sealed class KsefEnvProvider : IDisposable
     {
         _providers = new Dictionary<KsefEnvironment, ServiceProvider>
         {
-            [KsefEnvironment.Test] = Build("https://api-test.ksef.mf.gov.pl"),
-            [KsefEnvironment.Demo] = Build("https://api-demo.ksef.mf.gov.pl"),
-            [KsefEnvironment.Prod] = Build("https://api.ksef.mf.gov.pl"),
+            [KsefEnvironment.TEST] = Build("https://api-test.ksef.mf.gov.pl"),
+            [KsefEnvironment.DEMO] = Build("https://api-demo.ksef.mf.gov.pl"),
+            [KsefEnvironment.PROD] = Build("https://api.ksef.mf.gov.pl"),
         };
     }
 

@@ -2,7 +2,6 @@ using KSeF.Client.Api.Services;
 using PririDor.Application.Helpers;
 using PririDor.Contracts.KsefModelsDto;
 using FenvaLin.Helpers;
-using FenvaLin.KsefHelpers;
 using FenvaLin.KsefModels;
 using System;
 using System.Collections.Generic;
@@ -76,9 +75,9 @@ namespace KsefConnect
             // counts as a sale. If neither does, nothing is written. Both sides go through
             // NormalizeNip, so the comparison ignores formatting differences.
             if (nipP1 == _firmNipNormalized)
-                kierunek = EnumHelper.Sprzedaz;
+                kierunek = EnumHelper.Sales;
             else if (nipP2 == _firmNipNormalized)
-                kierunek = EnumHelper.Zakup;
+                kierunek = EnumHelper.Purchase;
             else
                 throw new Exception($"NIP firmy {_firmNipNormalized} nie występuje w Podmiot1 ani Podmiot2 (P1={nipP1}, P2={nipP2}).");
 
@@ -98,7 +97,7 @@ namespace KsefConnect
 
             switch (kierunek)
             {
-                case EnumHelper.Zakup:
+                case EnumHelper.Purchase:
                     // The id is drawn from the generator before the row is added, so the items can
                     // point at it through INVOICE_ID. A database trigger may override it, and the
                     // line notes that as acceptable.
@@ -127,7 +126,7 @@ namespace KsefConnect
 
                     _db.KsefBuyInvoicesPos.AddRange(buyItems);
                     break;
-                case EnumHelper.Sprzedaz:
+                case EnumHelper.Sales:
                     headerId = _db.NextValueForKsef("ZALVIRIA_SP_ID_GEN");       // ID = generator (trigger może nadpisać; ok)
                     var sellHeader = _sellHeaderMapper.MapHeader(root);              // mapper sell
                     sellHeader.ID = headerId;

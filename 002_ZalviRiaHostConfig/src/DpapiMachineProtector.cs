@@ -1,10 +1,11 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using FenvaLin.Interfaces;
 
 namespace ZalviRiaHostConfig
 {
-    public static class DpapiMachineProtector
+    public sealed class DpapiMachineProtector : ITokenCryptoService
     {
         // Optional, non-secret constant; reduces cross-app reuse on same machine.
         private static readonly byte[] Entropy = Encoding.UTF8.GetBytes("ZalviRia|Dpapi|v1|{7A162987-1FA3-49CF-8DE4-A2762E328872}");
@@ -27,5 +28,9 @@ namespace ZalviRiaHostConfig
             var bytes = ProtectedData.Unprotect(Convert.FromBase64String(base64), Entropy, DataProtectionScope.LocalMachine);
             return Encoding.UTF8.GetString(bytes);
         }
+
+        public string Encrypt(string plainText) => ProtectToBase64(plainText);
+
+        public string Decrypt(string cipherBase64) => UnprotectFromBase64(cipherBase64);
     }
 }

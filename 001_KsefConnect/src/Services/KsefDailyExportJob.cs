@@ -78,9 +78,12 @@ namespace KsefConnect.Services
 
             var settings = await _ksefDb.KsefSettings.ToListAsync(ct);
 
+            // Each firm signs in with its own token (no user), for its sales and its purchases.
             foreach (var firm in firms)
             {
                 ct.ThrowIfCancellationRequested();
+                await ProcessFirmAsync(firm, settings, from, to, 0, 1, ct);
+                await ProcessFirmAsync(firm, settings, from, to, 0, 2, ct);
             }
 
             await _ksefDb.SaveChangesAsync(ct);

@@ -1,6 +1,6 @@
 using HeatManage2024.Models;
 using Microsoft.EntityFrameworkCore;
-using FenvaLin.Helpers.DbExtensions;
+using static FenvaLin.Helpers.DbExtensions;
 
 namespace FenvaLin.FModels;
 
