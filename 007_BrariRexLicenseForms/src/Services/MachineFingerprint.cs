@@ -13,7 +13,6 @@ namespace BrariRex.License.Forms.Services
     {
         internal static string Separator = "|#|";
         private readonly Func<string, byte[]> hashFunction;
-        private static ManagementObjectSearcher baseboardSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_BaseBoard");
         /// <summary>
         /// A new SHA256 instance is created for every call.
         /// </summary>
@@ -47,6 +46,7 @@ namespace BrariRex.License.Forms.Services
         {
             try
             {
+                var baseboardSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_BaseBoard");
                 foreach (var queryObj in baseboardSearcher.Get())
                     return queryObj[key].ToString();
                 return "";
