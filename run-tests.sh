@@ -1,0 +1,22 @@
+#!/usr/bin/env bash
+# Builds everything and runs every test: starts the Firebird server if it is not listening,
+# re-creates the test databases, hands the tests the program's settings (AppConfig__* from the
+# environment, the password read from the server's SYSDBA.password), then runs the .NET tests
+# and the licence-form tests under Mono in Xvfb.
+set -euo pipefail
+cd "$(dirname "$0")"
+
+if ! (echo > /dev/tcp/127.0.0.1/3050) 2>/dev/null; then
+  mkdir -p /run/firebird3.0 && chown firebird:firebird /run/firebird3.0
+  su -s /bin/sh firebird -c "/usr/sbin/fbguard -daemon -forever"
+  for _ in $(seq 50); do (echo > /dev/tcp/127.0.0.1/3050) 2>/dev/null && break; sleep 0.2; done
+fi
+. /etc/firebird/3.0/SYSDBA.password
+export ISC_PASSWORD AppConfig__Host=localhost AppConfig__DbHost=localhost AppConfig__DbUser=SYSDBA
+export AppConfig__DbPassword="$ISC_PASSWORD" AppConfig__DbLocation=/var/lib/firebird/3.0/data
+005_FenvaLin/sql/create-databases.sh
+
+dotnet build KsefConnect.sln
+dotnet test tests/KsefConnect.Tests/KsefConnect.Tests.csproj --no-build
+xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" \
+  tests/BrariRex.License.Forms.Tests/bin/Debug/net48/BrariRex.License.Forms.Tests.dll -noappdomain
