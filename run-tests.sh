@@ -17,6 +17,14 @@ export AppConfig__DbPassword="$ISC_PASSWORD" AppConfig__DbLocation=/var/lib/fire
 005_FenvaLin/sql/create-databases.sh
 
 dotnet build KsefConnect.sln
-dotnet test tests/KsefConnect.Tests/KsefConnect.Tests.csproj --no-build
+log=$(mktemp -d)
+dotnet test tests/KsefConnect.Tests/KsefConnect.Tests.csproj --no-build | tee "$log/net"
 xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" \
-  tests/BrariRex.License.Forms.Tests/bin/Debug/net48/BrariRex.License.Forms.Tests.dll -noappdomain
+  tests/BrariRex.License.Forms.Tests/bin/Debug/net48/BrariRex.License.Forms.Tests.dll -noappdomain | tee "$log/mono"
+
+# One closing line for both runners.
+net=$(grep -oE 'Failed: +[0-9]+, Passed: +[0-9]+' "$log/net" | tail -1 | tr -dc '0-9 ,')
+mono=$(grep -oE 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+' "$log/mono" | tail -1 | tr -dc '0-9 ,')
+IFS=', ' read -r nf np <<< "$net"
+IFS=', ' read -r mt me mf <<< "$mono"
+echo "$((np + mt - me - mf)) passed, $((nf + me + mf)) failed"

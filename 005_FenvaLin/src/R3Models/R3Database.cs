@@ -29,6 +29,8 @@ namespace FenvaLin.R3Models
 		{
 			// Mapowanie tabeli
 			modelBuilder.Entity<AD_FIRMS>().ToTable("AD_FIRMS");
+			// NextValueForR3 reads generator values through this keyless type.
+			modelBuilder.Entity<FenvaLin.Helpers.DbExtensions.IdResult>().HasNoKey();
 		}
 	}
 }
