@@ -16,10 +16,11 @@ export ISC_PASSWORD AppConfig__Host=localhost AppConfig__DbHost=localhost AppCon
 export AppConfig__DbPassword="$ISC_PASSWORD" AppConfig__DbLocation=/var/lib/firebird/3.0/data
 005_FenvaLin/sql/create-databases.sh
 
-dotnet build KsefConnect.sln
+dotnet build KsefConnect.slnx
 log=$(mktemp -d)
 dotnet test tests/KsefConnect.Tests/KsefConnect.Tests.csproj --no-build | tee "$log/net"
-xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" \
+packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
+xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" \
   tests/BrariRex.License.Forms.Tests/bin/Debug/net48/BrariRex.License.Forms.Tests.dll -noappdomain | tee "$log/mono"
 
 # One closing line for both runners.

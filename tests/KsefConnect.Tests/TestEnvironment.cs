@@ -43,7 +43,7 @@ public static class TestEnvironment
         get
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "KsefConnect.sln")))
+            while (!File.Exists(Path.Combine(dir.FullName, "KsefConnect.slnx")))
                 dir = dir.Parent!;
             return dir.FullName;
         }
