@@ -19,7 +19,7 @@ namespace KsefConnect.Tests;
 /// </summary>
 public sealed class DataLibraryTests
 {
-    private static ServiceProvider Services(int firmId = 1)
+    internal static ServiceProvider Services(int firmId = 1)
     {
         var configuration = new ConfigurationBuilder().AddEnvironmentVariables().Build();
         var services = new ServiceCollection().AddFenvaLinConfig(configuration).AddFenvaLinDbContexts();

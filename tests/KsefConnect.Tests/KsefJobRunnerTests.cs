@@ -2,6 +2,8 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using FirebirdSql.Data.FirebirdClient;
+using KsefConnect.Mappers;
+using Microsoft.Extensions.DependencyInjection;
 using ZalviRiaHostConfig;
 using static KsefConnect.Tests.TestEnvironment;
 
@@ -30,28 +32,30 @@ public sealed class KsefJobRunnerTests(KsefServerFixture server) : IClassFixture
         return (id, nip);
     }
 
-    private string WriteInvoice(string sellerNip, string buyerNip, DateTime ksefDate, string ns = Fa3)
+    private string WriteInvoice(string sellerNip, string buyerNip, DateTime ksefDate)
     {
         var number = $"{sellerNip}-{ksefDate:yyyyMMdd}-{Convert.ToHexString(RandomNumberGenerator.GetBytes(6))}-01";
-        File.WriteAllText(Path.Combine(server.DataFolder, number + ".xml"), $"""
-            <?xml version="1.0" encoding="UTF-8"?>
-            <Faktura xmlns="{ns}">
-              <Podmiot1><DaneIdentyfikacyjne><NIP>{sellerNip}</NIP><Nazwa>Sprzedawca {sellerNip}</Nazwa></DaneIdentyfikacyjne></Podmiot1>
-              <Podmiot2><DaneIdentyfikacyjne><NIP>{buyerNip}</NIP><Nazwa>Nabywca {buyerNip}</Nazwa></DaneIdentyfikacyjne></Podmiot2>
-              <Fa>
-                <KodWaluty>EUR</KodWaluty>
-                <P_1>2026-11-30</P_1>
-                <P_2>FV/{ksefDate:MMdd}</P_2>
-                <P_13_1>1000.00</P_13_1><P_14_1>230.00</P_14_1><P_14_1W>990.00</P_14_1W>
-                <P_13_2>100.00</P_13_2><P_14_2>8.00</P_14_2>
-                <P_15>1338.00</P_15>
-                <FaWiersz><NrWierszaFa>1</NrWierszaFa><P_7>Usługa</P_7><P_8A>godz.</P_8A><P_8B>10</P_8B><P_9A>100.00</P_9A><P_11>1000.00</P_11><P_12>23</P_12></FaWiersz>
-                <FaWiersz><NrWierszaFa>2</NrWierszaFa><P_7>Książka</P_7><P_8A>szt.</P_8A><P_8B>2.5</P_8B><P_9A>40.00</P_9A><P_11>100.00</P_11><P_12>8</P_12></FaWiersz>
-              </Fa>
-            </Faktura>
-            """);
+        File.WriteAllText(Path.Combine(server.DataFolder, number + ".xml"), InvoiceXml(sellerNip, buyerNip, ksefDate));
         return number;
     }
+
+    private static string InvoiceXml(string sellerNip, string buyerNip, DateTime ksefDate, string ns = Fa3) => $"""
+        <?xml version="1.0" encoding="UTF-8"?>
+        <Faktura xmlns="{ns}">
+          <Podmiot1><DaneIdentyfikacyjne><NIP>{sellerNip}</NIP><Nazwa>Sprzedawca {sellerNip}</Nazwa></DaneIdentyfikacyjne></Podmiot1>
+          <Podmiot2><DaneIdentyfikacyjne><NIP>{buyerNip}</NIP><Nazwa>Nabywca {buyerNip}</Nazwa></DaneIdentyfikacyjne></Podmiot2>
+          <Fa>
+            <KodWaluty>EUR</KodWaluty>
+            <P_1>2026-11-30</P_1>
+            <P_2>FV/{ksefDate:MMdd}</P_2>
+            <P_13_1>1000.00</P_13_1><P_14_1>230.00</P_14_1><P_14_1W>990.00</P_14_1W>
+            <P_13_2>100.00</P_13_2><P_14_2>8.00</P_14_2>
+            <P_15>1338.00</P_15>
+            <FaWiersz><NrWierszaFa>1</NrWierszaFa><P_7>Usługa</P_7><P_8A>godz.</P_8A><P_8B>10</P_8B><P_9A>100.00</P_9A><P_11>1000.00</P_11><P_12>23</P_12></FaWiersz>
+            <FaWiersz><NrWierszaFa>2</NrWierszaFa><P_7>Książka</P_7><P_8A>szt.</P_8A><P_8B>2.5</P_8B><P_9A>40.00</P_9A><P_11>100.00</P_11><P_12>8</P_12></FaWiersz>
+          </Fa>
+        </Faktura>
+        """;
 
     private static async Task<List<object[]>> RowsAsync(string sql, params object[] values)
     {
@@ -142,6 +146,25 @@ public sealed class KsefJobRunnerTests(KsefServerFixture server) : IClassFixture
 
         Assert.Single(await RowsAsync("SELECT ID FROM ZALVIRIA_ZIP_FILE WHERE FIRM_ID = @p0 AND IMPORTED = 0", firm));
         Assert.Empty(await RowsAsync("SELECT ID FROM ZALVIRIA_SP WHERE FIRM_NUMBER = @p0", firm));
+    }
+
+    [Fact]
+    public async Task Importer_RefusesOtherSchemasAndInvoicesOfOtherFirms()
+    {
+        using var services = DataLibraryTests.Services();
+        using var scope = services.CreateScope();
+        var importer = new KsefInvoiceImporter(scope.ServiceProvider.GetRequiredService<FenvaLin.KsefModels.KsefDbContext>(),
+            new KsefBuyInvoiceHeaderMapper(), new KsefBuyInvoiceItemsMapper(), new KsefSellInvoiceHeaderMapper(), new KsefSellInvoiceItemsMapper(),
+            9000, "7777777777");
+        var info = new PririDor.Contracts.KsefModelsDto.KsefFileNameInfo { KsefNumber = "7777777777-20261201-AA-01", KsefDate = new DateTime(2026, 12, 1) };
+        Stream Xml(string xml) => new MemoryStream(Encoding.UTF8.GetBytes(xml));
+
+        var schema = await Assert.ThrowsAsync<Exception>(() => importer.ImportAsync(
+            Xml(InvoiceXml("7777777777", "9999999999", info.KsefDate, "http://crd.gov.pl/wzor/2023/06/29/12648/")), info));
+        Assert.Contains("root != Faktura", schema.Message);
+        var otherFirm = await Assert.ThrowsAsync<Exception>(() => importer.ImportAsync(Xml(InvoiceXml("8888888888", "9999999999", info.KsefDate)), info));
+        Assert.Contains("nie występuje", otherFirm.Message);
+        Assert.Empty(await RowsAsync("SELECT ID FROM ZALVIRIA_SP WHERE FIRM_NUMBER = 9000"));
     }
 
     [Fact]
