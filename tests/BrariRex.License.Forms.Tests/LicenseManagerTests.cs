@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using BrariRex.License.Forms;
@@ -55,6 +56,38 @@ namespace BrariRex.License.Forms.Tests
             Assert.Equal(1000, ErrorCode(null));
             using (var form = new HostForm())
                 Assert.Equal(1000, Assert.Throws<InvalidLicenseException>(() => form.Manager.GetLicenseInfo()).ErrorCode);
+        }
+
+        [Fact]
+        public void ShownHostWithoutLicense_ShowsTheDialogAndEndsTheApplication()
+        {
+            string message = null;
+            var timedOut = false;
+            using (var form = new HostForm())
+            using (var timer = new Timer { Interval = 100 })
+            {
+                var started = DateTime.Now;
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<InvalidLicenseForm>().FirstOrDefault();
+                    if (dialog != null)
+                    {
+                        message = dialog.Controls["textMessage"].Text;
+                        dialog.Close();
+                    }
+                    else if (DateTime.Now - started > TimeSpan.FromSeconds(20))
+                    {
+                        timedOut = true;
+                        form.Close();
+                    }
+                };
+                timer.Start();
+                // Returns once the manager calls Application.Exit after the dialog.
+                Application.Run(form);
+            }
+
+            Assert.False(timedOut);
+            Assert.StartsWith("Kod błędu: 1000", message);
         }
 
         [Fact]

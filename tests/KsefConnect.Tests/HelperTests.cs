@@ -41,10 +41,35 @@ public sealed class HelperTests
     }
 
     [Fact]
-    public void ApiBaseUrl_WithoutConfigXml_IsTheDefault()
+    public void ApiBaseUrl_ComesFromConfigXml()
     {
-        // config.xml is read from C:\Programy\KsefSR, a Windows folder; elsewhere the default applies.
-        Assert.Equal("http://localhost:3891/", AppConfigXml.GetApiBaseUrlOrDefault());
+        var previous = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("config-xml").FullName);
+        // On Linux the Windows path C:\Programy\KsefSR\config.xml is relative: File.Exists looks
+        // for config.xml in a folder of that name, XDocument.Load for a file named with backslashes.
+        void Write(string xml)
+        {
+            Directory.CreateDirectory(@"C:\Programy\KsefSR");
+            File.WriteAllText(@"C:\Programy\KsefSR/config.xml", xml);
+            File.WriteAllText(@"C:\Programy\KsefSR\config.xml", xml);
+        }
+        try
+        {
+            Assert.Equal("http://localhost:3891/", AppConfigXml.GetApiBaseUrlOrDefault());
+
+            Write("<AppConfig><Host>ksef-sr</Host><Port>5000</Port></AppConfig>");
+            Assert.Equal("http://ksef-sr:5000/", AppConfigXml.GetApiBaseUrlOrDefault());
+
+            Write("<Root><AppConfig><Host>https://sr.example/api</Host><Port>5000</Port></AppConfig></Root>");
+            Assert.Equal("https://sr.example/api/", AppConfigXml.GetApiBaseUrlOrDefault());
+
+            Write("<Settings><Host>ksef-sr</Host></Settings>");
+            Assert.Equal("http://localhost:3891/", AppConfigXml.GetApiBaseUrlOrDefault());
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(previous);
+        }
     }
 
     [Fact]
