@@ -50,7 +50,7 @@ public sealed class DataLibraryTests
     [Theory]
     [InlineData("/srv/fb/", "localhost:/srv/fb/Ksef_sr.fdb", "localhost:/srv/fb/Ixvotia3000.fdb", "localhost:/srv/fb/F00007.fdb")]
     [InlineData(@"D:\Bazy\", @"localhost:D:\Bazy\KSEF_SR.FDB", @"localhost:D:\Bazy\IXVOTIA3000.FDB", @"localhost:D:\Bazy\F00007.FDB")]
-    [InlineData("/srv/fb/main.FDB", "localhost:/srv/fb/main.FDB", "localhost:/srv/fb/main.FDB", "localhost:/srv/fb/main.FDB/F00007.fdb")]
+    [InlineData("/srv/fb/main.FDB", "localhost:/srv/fb/main.FDB", "localhost:/srv/fb/main.FDB", "localhost:/srv/fb/F00007.fdb")]
     public void ConnectionStrings_NameTheFilesOfTheLocation(string location, string ksef, string main, string firm)
     {
         var provider = new ConnectionStringProvider(new StaticOptionsMonitor<AppConfig>(new AppConfig { DbHost = "localhost", DbLocation = location, DbUser = "U", DbPassword = "P" }));
@@ -96,6 +96,9 @@ public sealed class DataLibraryTests
 
         Assert.Equal("202-15", await helpers.GetCustomerAccountNumberAsync(7, "202", 2026, 1, default));
         await Assert.ThrowsAsync<InvalidOperationException>(() => helpers.GetCustomerAccountNumberAsync(7, "202", 2025, 1, default));
-        await Assert.ThrowsAsync<InvalidOperationException>(() => helpers.GetCustomerAccountNumberAsync(7, "201", 2026, 2, default));
+        Assert.Equal("201-16", await helpers.GetCustomerAccountNumberAsync(7, "201", 2026, 2, default));
+        var missing = await Assert.ThrowsAsync<InvalidOperationException>(() => helpers.GetCustomerAccountNumberAsync(7, "201", 2025, 2, default));
+        Assert.Contains("201-16", missing.Message);
+        await Assert.ThrowsAsync<InvalidOperationException>(() => helpers.GetCustomerAccountNumberAsync(999, "202", 2026, 1, default));
     }
 }

@@ -43,9 +43,11 @@ namespace PririDor.Helpers
                 int deliverer,
                 CancellationToken ct)
         {
-            // Runs synchronously despite the async method, and cmpDefns is null when no firm has
-            // this contact.
+            // Runs synchronously despite the async method.
             var cmpDefns = _fDbContext.CustomerFirms.Where(c => c.CONTACT_ID == customerId).FirstOrDefault();
+
+            if (cmpDefns == null)
+                throw new InvalidOperationException($"Nie znaleziono firmy kontrahenta: CONTACT_ID={customerId}.");
 
             var dccustomeraccount = cmpDefns.DELIVERER_ACCOUNT;
             var dspurchaseraccount = cmpDefns.PURCHASER_ACCOUNT;
@@ -62,15 +64,18 @@ namespace PririDor.Helpers
             var hasPurchaser = _fDbContext.PlanAccounts
                 .Any(x => x.NUMER == purchaserFullAccount && x.AccYear.NUMER == accYear);
 
-            // Only the deliverer account is ever returned; any other deliverer value throws, even
-            // if the purchaser account exists.
+            // deliverer == 1 asks for the deliverer account, any other value for the purchaser account.
             if (deliverer == 1 && hasDeliverer)
             {
                 return delivererFullAccount;
             }
+            else if (deliverer != 1 && hasPurchaser)
+            {
+                return purchaserFullAccount;
+            }
             else
             {
-                throw new InvalidOperationException($"Nie znaleziono konta {delivererFullAccount} w planie kont w roku {accYear}.");
+                throw new InvalidOperationException($"Nie znaleziono konta {(deliverer == 1 ? delivererFullAccount : purchaserFullAccount)} w planie kont w roku {accYear}.");
             }
         }
     }
