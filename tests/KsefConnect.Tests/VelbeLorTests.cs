@@ -41,7 +41,7 @@ public sealed class VelbeLorTests
     [Theory]
     [InlineData("/srv/fb", "/srv/fb/Ksef_sr.fdb", "/srv/fb/F00007.fdb", "/srv/fb/Ixvotia3000.fdb")]
     [InlineData(@"D:\Bazy", @"D:\Bazy\KSEF_SR.FDB", @"D:\Bazy\F00007.FDB", @"D:\Bazy\IXVOTIA3000.FDB")]
-    [InlineData("/srv/fb/one.fdb", "/srv/fb/one.fdb", "/srv/fb/one.fdb/F00007.fdb", "/srv/fb/one.fdb/Ixvotia3000.fdb")]
+    [InlineData("/srv/fb/one.fdb", "/srv/fb/one.fdb", "/srv/fb/F00007.fdb", "/srv/fb/one.fdb")]
     public void ConnectionStrings_NameTheFilesOfTheLocation(string location, string ksef, string firm, string firmZero)
     {
         var provider = Provider(location);

@@ -40,7 +40,10 @@ public sealed class ConnectionStringProvider : IConnectionStringProvider
             ? $"F{firmId:00000}" + (isLinux ? ".fdb" : ".FDB")
             : (isLinux ? "Ixvotia3000.fdb" : "IXVOTIA3000.FDB");
 
-        var dbFull = CombineSmart(loc, fileName);
+        // A full .fdb path names the main database file; the firm files lie in its folder.
+        var dbFull = firmId > 0 && loc.EndsWith(".fdb", StringComparison.OrdinalIgnoreCase)
+            ? CombineSmart(loc[..loc.LastIndexOfAny(['/', '\\'])], fileName)
+            : ResolveDbPath(loc, fileName);
 
         return BuildConnectionString(dbFull);
     }
@@ -61,7 +64,7 @@ public sealed class ConnectionStringProvider : IConnectionStringProvider
 
 
     /// <summary>
-    /// The port is always 3050 here; the configured Port value is not used.
+    /// The configured Port, or 3050 when none is set.
     /// </summary>
     private string BuildConnectionString(string databasePath)
     {
@@ -70,7 +73,7 @@ public sealed class ConnectionStringProvider : IConnectionStringProvider
                $"Password={Cfg.DbPassword};" +
                $"Database={Cfg.DbHost}:{databasePath};" +
                $"DataSource={Cfg.DbHost};" +
-               $"Port=3050;" +
+               $"Port={(string.IsNullOrWhiteSpace(Cfg.Port) ? "3050" : Cfg.Port)};" +
                $"Dialect=3;" +
                $"Charset=UTF8;" +
                $"Role=;" +

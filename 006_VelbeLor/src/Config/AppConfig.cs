@@ -1,7 +1,7 @@
 namespace VelbeLor.Config
 {
     /// <summary>
-    /// Settings for building Firebird connection strings; Host and Port are not read by
+    /// Settings for building Firebird connection strings; Host is not read by
     /// ConnectionStringProvider.
     /// </summary>
     public sealed class AppConfig

@@ -40,7 +40,10 @@ namespace VelbeLor.Config
             string fileName = (firmId > 0 ? $"F{firmId:00000}" : (isLinux ? "Ixvotia3000" : "IXVOTIA3000"))
                               + (isLinux ? ".fdb" : ".FDB");
 
-            var fullFilePath = CombineSmart(normalizedBase, fileName);
+            // A full .fdb path names the main database file; the firm files lie in its folder.
+            var fullFilePath = firmId > 0 && normalizedBase.EndsWith(".fdb", StringComparison.OrdinalIgnoreCase)
+                ? CombineSmart(normalizedBase[..normalizedBase.LastIndexOfAny(['/', '\\'])], fileName)
+                : ResolveDbPath(normalizedBase, fileName);
 
             return BuildConnectionString(fullFilePath);
         }
@@ -65,14 +68,14 @@ namespace VelbeLor.Config
 
         private string BuildConnectionString(string databasePath)
         {
-            // Port is fixed at 3050, so AppConfig.Port has no effect; values are inserted
-            // unescaped, so a semicolon in the password splits the key.
+            // The configured Port, or 3050 when none is set; values are inserted unescaped, so a
+            // semicolon in the password splits the key.
             return
                 $"User={Cfg.DbUser};" +
                 $"Password={Cfg.DbPassword};" +
                 $"Database={Cfg.DbHost}:{databasePath};" +
                 $"DataSource={Cfg.DbHost};" +
-                $"Port=3050;" +
+                $"Port={(string.IsNullOrWhiteSpace(Cfg.Port) ? "3050" : Cfg.Port)};" +
                 $"Dialect=3;" +
                 $"Charset=UTF8;" +
                 $"Role=;" +
