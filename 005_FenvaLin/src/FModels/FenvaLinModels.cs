@@ -295,17 +295,17 @@ namespace FenvaLin.FModels
         [Key]
         [DatabaseGenerated(DatabaseGeneratedOption.None)]
         public int ID { get; set; }
-        /// <summary>
-        /// Ties ID_GLOWKI to the Articles navigation by name; renaming either member breaks the
-        /// mapping.
-        /// </summary>
-        [ForeignKey(nameof(Articles))]
         public int? ID_GLOWKI { get; set; }
 
         public int? LP { get; set; }
         public int? ID_POZYCJI_ZAMOWIENIA { get; set; }
         public int? ID_POZYCJI_KOREKTY { get; set; }
         public int? ID_POZYCJI_WNTT { get; set; }
+        /// <summary>
+        /// Ties ID_TOWARU to the Articles navigation by name; renaming either member breaks the
+        /// mapping.
+        /// </summary>
+        [ForeignKey(nameof(Articles))]
         public int? ID_TOWARU { get; set; }
 
         public decimal ILOSC { get; set; }

@@ -11,11 +11,7 @@ public class GM_FSPOZ
 {
     [Key, DatabaseGenerated(DatabaseGeneratedOption.None)]
     public int ID { get; set; }
-    /// <summary>
-    /// Names the Articles navigation as the one this nullable key fills; a null key leaves Articles
-    /// empty.
-    /// </summary>
-    [ForeignKey("Articles")] public int? ID_GLOWKI { get; set; }
+    public int? ID_GLOWKI { get; set; }
     public int? LP { get; set; }
     private int? _idPozycjiZamowienia;
     public int? ID_POZYCJI_ZAMOWIENIA
@@ -35,7 +31,11 @@ public class GM_FSPOZ
         get { return _idPozycjiWntt; }
         set { _idPozycjiWntt = value; }
     }
-    public int? ID_TOWARU { get; set; }
+    /// <summary>
+    /// Names the Articles navigation as the one this nullable key fills; a null key leaves Articles
+    /// empty.
+    /// </summary>
+    [ForeignKey("Articles")] public int? ID_TOWARU { get; set; }
     /// <summary>
     /// Non-nullable decimals read from a NULL column throw on materialisation, so these columns
     /// must hold values in the database.
