@@ -54,7 +54,7 @@ namespace KsefConnect.Services
 
             _logger.Info("[CERT] Challenge...");
             var challenge = await _ksefAuthClient
-                .GetAuthChallengeAsync()
+                .GetAuthChallengeAsync(ct)
                 .ConfigureAwait(false);
 
             _logger.Info("[CERT] Build AuthTokenRequest...");
@@ -82,7 +82,7 @@ namespace KsefConnect.Services
 
             _logger.Info("[CERT] Submit signed XML...");
             var submission = await _ksefAuthClient
-                .SubmitXadesAuthRequestAsync(signedXml, false)
+                .SubmitXadesAuthRequestAsync(signedXml, false, ct)
                 .ConfigureAwait(false);
 
             _logger.Info("[CERT] Poll status...");
@@ -97,7 +97,7 @@ namespace KsefConnect.Services
                 ct.ThrowIfCancellationRequested();
 
                 status = await _ksefAuthClient
-                    .GetAuthStatusAsync(submission.ReferenceNumber, submission.AuthenticationToken.Token)
+                    .GetAuthStatusAsync(submission.ReferenceNumber, submission.AuthenticationToken.Token, ct)
                     .ConfigureAwait(false);
 
                 // Code 200 means authenticated and 100 means still in progress; any other code
@@ -118,7 +118,7 @@ namespace KsefConnect.Services
 
             _logger.Info("[CERT] Get access token...");
             var tokenResp = await _ksefAuthClient
-                .GetAccessTokenAsync(submission.AuthenticationToken.Token)
+                .GetAccessTokenAsync(submission.AuthenticationToken.Token, ct)
                 .ConfigureAwait(false);
 
             // A missing token or expiry is treated as a failed login, so callers never get an

@@ -51,7 +51,7 @@ namespace KsefConnect.Services
             Directory.CreateDirectory(outputDirectory);
 
             // 1) Zaszyfruj dane symetryczne do eksportu
-            await _crypto.WarmupAsync(default);
+            await _crypto.WarmupAsync(cancellationToken);
             // The key and IV generated here are sent with the export request and later used to
             // decrypt every part, so the same encryptionData must be used for both steps.
             var encryptionData = _crypto.GetEncryptionData();

@@ -35,12 +35,11 @@ namespace KsefConnect.Services
             var ksefClient = _envProvider.GetClient(firm.KSEF_ENV);
             var cryptoClient = _envProvider.GetCrypto(firm.KSEF_ENV);
 
-            // Warmup has to finish before KsefAuthService reads KsefTokenCertificate. It gets no
-            // cancellation token, so ct does not stop it.
-            await cryptoClient.WarmupAsync(default).ConfigureAwait(false);
+            // Warmup has to finish before KsefAuthService reads KsefTokenCertificate.
+            await cryptoClient.WarmupAsync(ct).ConfigureAwait(false);
 
             var auth = new KsefAuthService(ksefClient, firm.TAXID, decryptedToken, cryptoClient);
-            var tok = await auth.GetAccessTokenAsync().ConfigureAwait(false);
+            var tok = await auth.GetAccessTokenAsync(ct).ConfigureAwait(false);
 
             if (string.IsNullOrWhiteSpace(tok.AccessToken))
                 throw new InvalidOperationException("Nie uzyskano access token (token login).");
