@@ -14,7 +14,7 @@ fi
 . /etc/firebird/3.0/SYSDBA.password
 export ISC_PASSWORD AppConfig__Host=localhost AppConfig__DbHost=localhost AppConfig__DbUser=SYSDBA
 export AppConfig__DbPassword="$ISC_PASSWORD" AppConfig__DbLocation=/var/lib/firebird/3.0/data
-005_FenvaLin/sql/create-databases.sh
+FenvaLin/sql/create-databases.sh
 
 dotnet build KsefConnect.slnx
 log=$(mktemp -d)
