@@ -213,8 +213,6 @@ namespace KsefConnect.Services
             // CreateDirectory does nothing if the folder already exists.
             Directory.CreateDirectory(outputDir);
 
-            exportService = _envProvider.GetExportService(firm.KSEF_ENV);
-
             // 4) Eksport + zapis ZIP do DB
             if (subjectType == 1)
             {
@@ -238,7 +236,7 @@ namespace KsefConnect.Services
                 _logger.Info("Export SELL done. Files={0}. Sample={1}",
                     sellZipList.Count, string.Join(" | ", sellZipList.Take(5)));
 
-                var sellZipRows = await SaveZipFilesToFileAsync(firm.ID, firm.IXVOTIA_NUMBER, sellZipList, subjectType: 1, outputDir, ct);
+                var sellZipRows = await SaveZipFilesToDbAsync(firm.ID, firm.IXVOTIA_NUMBER, sellZipList, subjectType: 1, outputDir, ct);
                 _logger.Info("Zip rows added: sell={0}", sellZipRows);
             }
 
@@ -260,12 +258,12 @@ namespace KsefConnect.Services
                 _logger.Info("Export BUY done. Files={0}. Sample={1}",
                     buyZipList.Count, string.Join(" | ", buyZipList.Take(5)));
 
-                var buyZipRows = await SaveZipFilesToFileAsync(firm.ID, firm.IXVOTIA_NUMBER, buyZipList, subjectType: 2, outputDir, ct);
+                var buyZipRows = await SaveZipFilesToDbAsync(firm.ID, firm.IXVOTIA_NUMBER, buyZipList, subjectType: 2, outputDir, ct);
                 _logger.Info("Zip rows added: buy={0}", buyZipRows);
             }
             _logger.Info("ProcessFirmAsync done.");
         }
-        private async Task<int> SaveZipFilesToFileAsync(
+        private async Task<int> SaveZipFilesToDbAsync(
      int firmId,
      int ixvotiaNumber,
      IEnumerable<string> filePaths,
