@@ -53,8 +53,8 @@ namespace KsefConnect
 
         public async Task<(int Id, EnumHelper Typ)> ImportAsync(Stream xmlStream, KsefFileNameInfo ksefDateNumber, CancellationToken ct = default)
         {
-            var fa = XDocument.Load(xmlStream);
-            var root = fa.Root;
+            var document = XDocument.Load(xmlStream);
+            var root = document.Root;
 
             // The root must be Faktura in exactly this namespace. A file in another schema
             // namespace is rejected, even if its element names match.
@@ -83,8 +83,8 @@ namespace KsefConnect
 
             // The Fa element is checked before the transaction opens. The item mappers read from
             // Fa, while the header mappers get the whole root.
-            var fa2 = root.Element(Ns + "Fa");
-            if (fa2 == null)
+            var fa = root.Element(Ns + "Fa");
+            if (fa == null)
                 throw new Exception("Brak elementu <Fa> w dokumencie.");
 
             //Mapping
@@ -114,7 +114,7 @@ namespace KsefConnect
 
                     _db.KsefBuyInvoices.Add(header);
 
-                    var buyItems = _buyItemsMapper.MapItems(fa2);
+                    var buyItems = _buyItemsMapper.MapItems(fa);
                     foreach (var it in buyItems)
                     {
                         // Each item draws its own generator value, one database call per line
@@ -138,7 +138,7 @@ namespace KsefConnect
 
                     _db.KsefSellInvoices.Add(sellHeader);
 
-                    var sellItems = _sellItemsMapper.MapItems(fa2);
+                    var sellItems = _sellItemsMapper.MapItems(fa);
                     foreach (var it in sellItems)
                     {
                         it.ID = _db.NextValueForKsef("ZALVIRIA_SPPOZ_ID_GEN");
