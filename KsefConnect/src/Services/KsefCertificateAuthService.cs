@@ -188,24 +188,24 @@ namespace KsefConnect.Services
             {
                 // EphemeralKeySet keeps the private key in memory only and writes nothing to the
                 // key store.
-                var pfx2 = X509CertificateLoader.LoadPkcs12(
+                var ephemeralCertificate = X509CertificateLoader.LoadPkcs12(
                     pfxBytes,
                     password: null,
                     keyStorageFlags: X509KeyStorageFlags.EphemeralKeySet,
                     loaderLimits: Pkcs12LoaderLimits.Defaults);
 
-                if (!pfx2.HasPrivateKey)
+                if (!ephemeralCertificate.HasPrivateKey)
                     throw new InvalidOperationException("Ephemeral: cert nie ma private key po LoadPkcs12.");
 
-                return pfx2;
+                return ephemeralCertificate;
             }
-            catch (Exception ex1)
+            catch (Exception ephemeralError)
             {
                 try
                 {
                     // The fallback writes the key into the machine key store and keeps it there
                     // (PersistKeySet), which leaves it on disk after the call.
-                    var pfx3 = X509CertificateLoader.LoadPkcs12(
+                    var persistedCertificate = X509CertificateLoader.LoadPkcs12(
                         pfxBytes,
                         password: null,
                         keyStorageFlags:
@@ -214,20 +214,20 @@ namespace KsefConnect.Services
                             X509KeyStorageFlags.PersistKeySet,
                         loaderLimits: Pkcs12LoaderLimits.Defaults);
 
-                    if (!pfx3.HasPrivateKey)
+                    if (!persistedCertificate.HasPrivateKey)
                         throw new InvalidOperationException("Persisted: cert nie ma private key po LoadPkcs12.");
 
-                    return pfx3;
+                    return persistedCertificate;
                 }
-                catch (Exception ex2)
+                catch (Exception persistedError)
                 {
                     // Both load errors go into the message; only the second one is kept as the
                     // inner exception.
                     throw new CryptographicException(
                         "Nie udało się załadować certyfikatu PKCS#12 ani Ephemeral, ani MachineKeySet/PersistKeySet. " +
-                        $"Ephemeral błąd: {ex1.GetType().Name}: {ex1.Message} | " +
-                        $"Persisted błąd: {ex2.GetType().Name}: {ex2.Message}",
-                        ex2);
+                        $"Ephemeral błąd: {ephemeralError.GetType().Name}: {ephemeralError.Message} | " +
+                        $"Persisted błąd: {persistedError.GetType().Name}: {persistedError.Message}",
+                        persistedError);
                 }
             }
         }
