@@ -38,23 +38,20 @@ namespace PririDor.Helpers
         /// <exception cref="InvalidOperationException"></exception>
         public async Task<string> GetCustomerAccountNumberAsync(
                 int customerId,
-                string sinteticAcc,
+                string syntheticAccount,
                 int accYear,
                 int deliverer,
                 CancellationToken ct)
         {
             // Runs synchronously despite the async method.
-            var cmpDefns = _fDbContext.CustomerFirms.Where(c => c.CONTACT_ID == customerId).FirstOrDefault();
+            var customerFirm = _fDbContext.CustomerFirms.Where(c => c.CONTACT_ID == customerId).FirstOrDefault();
 
-            if (cmpDefns == null)
+            if (customerFirm == null)
                 throw new InvalidOperationException($"Nie znaleziono firmy kontrahenta: CONTACT_ID={customerId}.");
 
-            var dccustomeraccount = cmpDefns.DELIVERER_ACCOUNT;
-            var dspurchaseraccount = cmpDefns.PURCHASER_ACCOUNT;
-
             // Built as "<synthetic>-<analytic>", e.g. "202" and "15" give "202-15".
-            var delivererFullAccount = sinteticAcc + "-" + dccustomeraccount;
-            var purchaserFullAccount = sinteticAcc + "-" + dspurchaseraccount;
+            var delivererFullAccount = syntheticAccount + "-" + customerFirm.DELIVERER_ACCOUNT;
+            var purchaserFullAccount = syntheticAccount + "-" + customerFirm.PURCHASER_ACCOUNT;
 
             // Matching is limited to the plan of the requested fiscal year, so an account from
             // another year is not found.
